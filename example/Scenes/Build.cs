@@ -1,0 +1,89 @@
+// Small helpers the scene builders share: objects, UI pieces, prefabs and the "Ads" object that
+// every scene holds, as the engine's scene files would.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static class Build
+{
+    public static GameObject Obj(string name, Transform parent = null, bool active = true)
+    {
+        var g = new GameObject(name);
+        if (parent) g.transform.SetParent(parent, false);
+        g.SetActive(active);
+        return g;
+    }
+
+    public static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component
+    {
+        return Obj(name, parent, active).AddComponent<T>();
+    }
+
+    public static GameObject Ui(string name, Transform parent = null, bool active = true)
+    {
+        var g = new GameObject(name, typeof(RectTransform));
+        if (parent) g.transform.SetParent(parent, false);
+        g.SetActive(active);
+        return g;
+    }
+
+    public static Text Txt(string name, Transform parent, string text = "", bool active = true)
+    {
+        Text t = Ui(name, parent, active).AddComponent<Text>();
+        t.text = text;
+        return t;
+    }
+
+    public static Image Img(string name, Transform parent, bool active = true)
+    {
+        return Ui(name, parent, active).AddComponent<Image>();
+    }
+
+    /// <summary>A button with its image and a child "Text"; onClick is the Inspector's event.</summary>
+    public static Button Btn(string name, Transform parent, UnityAction onClick = null, bool active = true, bool interactable = true)
+    {
+        GameObject g = Ui(name, parent, active);
+        g.AddComponent<Image>();
+        Button b = g.AddComponent<Button>();
+        b.interactable = interactable;
+        Txt("Text", g.transform, name);
+        if (onClick != null) b.onClick.AddListener(onClick);
+        return b;
+    }
+
+    public static Sprite Icon(string name)
+    {
+        var t = new Texture2D(64, 64);
+        t.name = name;
+        return Sprite.Create(t, new Rect(0, 0, 64, 64), Vector2.zero);
+    }
+
+    public static Material Mat(string name, Color color)
+    {
+        return new Material { name = name, color = color };
+    }
+
+    public static Animator Anim(string name, Transform parent = null)
+    {
+        return Add<Animator>(name, parent);
+    }
+
+    /// <summary>The "Ads" object: adsController, customAds with three icon ads and a house interstitial, StartAppAd.</summary>
+    public static GameObject Ads()
+    {
+        GameObject ads = Obj("Ads");
+        var ac = ads.AddComponent<adsController>();
+        ac.OurInterstitialAd = Ui("Our Interstitial Ad", ads.transform);
+        var ca = ads.AddComponent<customAds>();
+        string[] games = { "Monster Truck", "Police Chase", "Tank Battle" };
+        for (int i = 0; i < games.Length; i++)
+            ca.iconParameters.iconAds.Add(new iconAd { name = games[i], link = "market://details?id=com.example." + games[i].Replace(" ", "").ToLower(), sprite = Icon(games[i]), assingedButton = Btn("Icon Ad " + (i + 1), ads.transform, null, false) });
+        var tex = new Texture2D(512, 512);
+        tex.name = "House Interstitial";
+        ca.interstitialParameters.interstitialAds.Add(new interstitialAd { name = "Monster Truck", link = "market://details?id=com.example.monstertruck", image = tex, assingedButton = Btn("House Interstitial", ads.transform, null, false) });
+        ads.AddComponent<StartAppAd>();
+        return ads;
+    }
+}

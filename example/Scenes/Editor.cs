@@ -1,0 +1,4 @@
+public static class EditorScene
+{
+    public static void Build() { }
+}

@@ -1,0 +1,4 @@
+public static class GarageScene
+{
+    public static void Build() { }
+}

@@ -1,0 +1,4 @@
+public static class LevelScene
+{
+    public static void Build() { }
+}
