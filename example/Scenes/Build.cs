@@ -8,6 +8,32 @@ using UnityEngine.UI;
 
 public static class Build
 {
+    /// <summary>Names, prices and paint jobs the garage, editor and level scenes share.</summary>
+    public static readonly string[] Vehicles = { "Buggy", "Truck", "Monster" };
+    public static readonly int[] VehiclePrices = { 0, 6000, 15000 };
+    public static readonly string[] Weapons = { "Machine Gun", "Rocket Launcher" };
+    public static readonly int[] WeaponPrices = { 500, 2500 };
+    public static readonly Color[] PaintJobs = { Color.white, Color.red, Color.blue, Color.black };
+
+    /// <summary>A vehicle: a "Body" renderer painted with material "NAME Paint", one inactive child per weapon;
+    /// a drivable one also has the Player tag, Rigidbody, BoxCollider, RCC_CarControllerV3 and a turret.</summary>
+    public static GameObject Vehicle(string name, Transform parent, bool drivable, out Material paint)
+    {
+        GameObject v = Obj(name, parent, false);
+        paint = Mat(name + " Paint", Color.white);
+        Add<Renderer>("Body", v.transform).sharedMaterials = new[] { paint, Mat("Glass", Color.gray) };
+        foreach (string w in Weapons) Obj(w, v.transform, false);
+        if (!drivable) return v;
+        v.tag = "Player";
+        v.AddComponent<Rigidbody>();
+        v.AddComponent<BoxCollider>();
+        v.AddComponent<RCC_CarControllerV3>();
+        var turret = Add<turretController>("Turret", v.transform);
+        turret.turretObject = turret.transform;
+        turret.turnSpeed = 5;
+        return v;
+    }
+
     public static GameObject Obj(string name, Transform parent = null, bool active = true)
     {
         var g = new GameObject(name);
