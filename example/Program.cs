@@ -81,7 +81,7 @@ public static class Player
                 break;
             case "call":
                 EndFocus();
-                if (a = Obj(w[1])) Host.UiCall(a, w[2], w.Count > 3 ? Arg(w[3]) : null);
+                if (a = Obj(w[1])) Host.UiCall(a, w[2], w.Skip(3).Select(Arg).ToArray());
                 break;
             case "type":
                 if (!(a = Obj(w[1]))) break;

@@ -109,6 +109,8 @@ public static class Build
         var tex = new Texture2D(512, 512);
         tex.name = "House Interstitial";
         ca.interstitialParameters.interstitialAds.Add(new interstitialAd { name = "Monster Truck", link = "market://details?id=com.example.monstertruck", image = tex, assingedButton = Btn("House Interstitial", ads.transform, null, false) });
+        Btn("Close Ad", ca.interstitialParameters.interstitialAds[0].assingedButton.transform, () => ca.showCustomInterstitials(false));
+        Ui("Our Ad 1", ac.OurInterstitialAd.transform, false);
         ads.AddComponent<StartAppAd>();
         return ads;
     }

@@ -46,7 +46,7 @@ public static class MainMenuScene
             for (int j = 0; j < 3; j++)
             {
                 int level = j;
-                entry.levels.Add(new mainUi.mod.level { playerprefsString = LevelKey(i, j), sceneButton = Btn(LevelKey(i, j), entry.levelPanel.transform, () => { m.loadLevel("level"); m.setLevel(level); }) });
+                entry.levels.Add(new mainUi.mod.level { playerprefsString = LevelKey(i, j), sceneButton = Btn(LevelKey(i, j), entry.levelPanel.transform, () => { m.loadLevel("level"); m.setLevel(level); }, true, j == 0) });
             }
             Btn("Back", entry.levelPanel.transform, () => entry.levelPanel.SetActive(false));
             m.mods.Add(entry);

@@ -48,7 +48,7 @@ namespace AppodealAds.Unity.Api
         static IBannerAdListener bannerListener;
         static IRewardedVideoAdListener rewardedListener;
 
-        public static void initialize(string appKey, int adTypes, bool consent) { }
+        public static void initialize(string appKey, int adTypes, bool consent) { loaded = 0; Debug.Log("[Appodeal] initialize " + adTypes + " consent " + consent); }
         public static void disableNetwork(string network) { }
         public static void disableLocationPermissionCheck() { }
         public static void setInterstitialCallbacks(IInterstitialAdListener listener) { interstitialListener = listener; }

@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -199,7 +200,20 @@ namespace UnityEngine
         }
 
         /// <summary>What a UI event does: calls the method on the object's scripts.</summary>
-        public static void UiCall(GameObject g, string name, object value) { SendMessage(g, name, value, SendMessageOptions.RequireReceiver); }
+        public static void UiCall(GameObject g, string name, params object[] args)
+        {
+            foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
+                foreach (MethodInfo m in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == name && m.GetParameters().Length == args.Length))
+                {
+                    object[] values;
+                    try { values = args.Select((a, i) => Convert.ChangeType(a, m.GetParameters()[i].ParameterType, CultureInfo.InvariantCulture)).ToArray(); }
+                    catch (Exception) { continue; }
+                    try { if (m.Invoke(mb, values) is IEnumerator e) StartCoroutine(mb, e); }
+                    catch (TargetInvocationException e) { Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " (" + mb.GetType().Name + "." + name + ")\n" + e.InnerException.StackTrace); }
+                    return;
+                }
+            Debug.LogError("No public method " + name + " with " + args.Length + " argument(s) on " + g.name + ".");
+        }
 
         internal static void Invoke(MonoBehaviour owner, string method, float t, float repeat)
         {
