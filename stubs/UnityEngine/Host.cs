@@ -157,7 +157,16 @@ namespace UnityEngine
         static bool Alive(Behaviour b) { return !b.destroyed && b.enabled && b.go.activeInHierarchy; }
 
         // ---- messages ----
+        static Dictionary<Tuple<Type, string, Type>, MethodInfo> found = new Dictionary<Tuple<Type, string, Type>, MethodInfo>();
+
         static MethodInfo Find(Type t, string name, object value, bool withValue)
+        {
+            var key = Tuple.Create(t, name, withValue ? value.GetType() : null);
+            if (!found.TryGetValue(key, out MethodInfo m)) found[key] = m = Lookup(t, name, value, withValue);
+            return m;
+        }
+
+        static MethodInfo Lookup(Type t, string name, object value, bool withValue)
         {
             for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
