@@ -75,7 +75,7 @@ public static class Player
             case "press": case "unpress": if (a = Obj(w[1])) Host.Mouse(a, w[0] == "press"); break;
             case "click":
                 EndFocus();
-                Button button = Host.Find(w[1], true)?.GetComponent<Button>();
+                Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(x => x.name == w[1]);
                 if (button && button.interactable && button.enabled) button.onClick.Invoke();
                 else Console.WriteLine("No active, interactable button named '" + w[1] + "'.");
                 break;

@@ -83,6 +83,7 @@ public class hierarchyComponent : MonoBehaviour {
     public void centreObjects() {
         print("Camera Centered.");
         if (objects.Count == 0) {
+            GhostFreeRoamCamera.instance.reset = true;
             GhostFreeRoamCamera.instance.resetPosRot();
         }
         else {
