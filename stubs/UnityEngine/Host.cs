@@ -42,6 +42,7 @@ namespace UnityEngine
         /// <summary>Clears every object, timer and input and reads PlayerPrefs from the data folder.</summary>
         public static void Reset(string dataPath)
         {
+            foreach (GameObject g in all) foreach (Component c in g.components) g.destroyed = c.destroyed = true;
             all.Clear(); invokes.Clear(); routines.Clear(); doomed.Clear(); contacts.Clear(); scenes.Clear(); sceneNames.Clear();
             loads.Clear(); resources.Clear(); reported.Clear(); Lines.Clear(); Gui.Clear(); Held.Clear(); Axes.Clear();
             pendingScene = -1; time = realtime = 0; Time.timeScale = 1; QuitRequested = false;
