@@ -77,6 +77,7 @@ public class EditorTests
         Assert.InRange(Cam.eulerAngles.y - yaw, 8.97f, 8.98f);
         Play.Run("key O");
         Near(new Vector3(0, 10, -20), Cam.position);
+        Near(new Vector3(0, -10, 20).normalized, Cam.forward);
         Assert.True(CFScreen.lockCursor && !CFCursor.visible);
         Play.Run("key Escape");
         Assert.True(!CFScreen.lockCursor && CFCursor.visible);
@@ -100,7 +101,7 @@ public class EditorTests
     {
         Editor("click \"Ramp Button\"", "click \"Spawn Point Button\"", "frames 2", "pointer 400 300", "press Ramp", "pointer 450 350", "frames 1", "unpress Ramp", "hold W", "frames 5", "release W");
         Vector3 cam = Cam.position;
-        string log = Play.Run(Save("map 1"));
+        Play.Run(Save("map 1"));
         string folder = Path.Combine(data, "Saved Games");
         Assert.True(File.Exists(Path.Combine(folder, "map 1.png")) && File.Exists(Path.Combine(folder, "map 1.json")));
         Assert.Equal(cam.z, PlayerPrefs.GetFloat("map 1/Camera/Position.z"));
@@ -184,10 +185,9 @@ public class EditorTests
         PlayerPrefs.SetInt("Truck/color", 2);
         PlayerPrefs.SetString("Truck/weapon/Rocket Launcher", "purchased");
         PlayerPrefs.SetInt("Truck/last selected weapon/", 1);
-        Play.Run("scene editor", "frames 2", "click \"Spawn Point Button\"", "frames 1");
+        Play.Run("scene editor", "frames 2", "click \"Spawn Point Button\"", "click \"Finish Point Button\"", "frames 2");
         T("Spawn Point").rotation = Quaternion.Euler(0, 90, 0);
-        Play.Run(PlayMode);
-        Play.Run("wait 2");
+        Play.Run("key Y", "wait 2");
         Transform truck = T("Truck");
         Assert.True(truck.gameObject.activeSelf);
         Assert.Equal(Color.blue, truck.GetChild(0).GetComponent<Renderer>().sharedMaterials[0].color);
