@@ -43,6 +43,7 @@ namespace UnityEngine
         /// <summary>Clears every object, timer and input and reads PlayerPrefs from the data folder.</summary>
         public static void Reset(string dataPath)
         {
+            foreach (GameObject g in all) foreach (Component c in g.components) g.destroyed = c.destroyed = true;
             all.Clear(); invokes.Clear(); routines.Clear(); doomed.Clear(); contacts.Clear(); scenes.Clear(); sceneNames.Clear();
             loads.Clear(); resources.Clear(); reported.Clear(); Lines.Clear(); Gui.Clear(); Held.Clear(); Axes.Clear();
             pendingScene = -1; time = realtime = 0; Time.timeScale = 1; QuitRequested = false;
@@ -307,7 +308,7 @@ namespace UnityEngine
         }
 
         // ---- serializer ----
-        static bool Serializable(Type t) { return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract; }
+        static bool Serializable(Type t) { return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !typeof(IList).IsAssignableFrom(t); }
 
         /// <summary>Gives null serialized fields the empty values a loaded scene has.</summary>
         internal static void Defaults(object o, int depth)
