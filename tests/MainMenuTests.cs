@@ -134,11 +134,15 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void AdsControllerShowsCachedInterstitialBannerVideoAndJsonAd()
+    public void AdsControllerShowsInterstitialsBannerVideoAndJsonAd()
     {
         Play.Start();
-        Play.Run("frames 1", "call Ads showInterstitial", "call Ads showHideJsonAdObject 0 true");
+        Play.Run("scene editor", "frames 1", "call Ads showInterstitial", "call Ads showHideJsonAdObject 0 true");
         Assert.True(GameObject.Find("Our Ad 1"));
+        Assert.True(GameObject.Find("House Interstitial"));
+        Assert.False(GameObject.Find("UI Panel"));
+        Play.Run("click \"Close Ad\"");
+        Assert.True(GameObject.Find("UI Panel"));
         string log = Play.Run("call Ads showInterstitial", "call Ads showHideBanner false", "call Ads showRewardedVideo");
         Assert.Contains("Interstitial closed", log);
         Assert.Contains("[Appodeal] hide BANNER", log);
