@@ -284,7 +284,7 @@ namespace UnityEngine
         }
 
         // ---- serializer ----
-        static bool Serializable(Type t) { return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract; }
+        static bool Serializable(Type t) { return t.IsClass && !typeof(IEnumerable).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract; }
 
         /// <summary>Gives null serialized fields the empty values a loaded scene has.</summary>
         internal static void Defaults(object o, int depth)
