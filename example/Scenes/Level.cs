@@ -51,7 +51,7 @@ public static class LevelScene
         Transform cf = (ui.cfPanel = Ui("Controls", canvas)).transform;
         Btn("Pause", cf, () => ui.showPausePanel(true));
         gm.scoreText = Txt("Score Text", cf, "0 / 0");
-        sm.scoresText = Txt("Targets Text", cf, "0 / 0");
+        sm.scoresText = Txt("Targets Text", cf);
         gm.numberOfHostagesText = Txt("Hostages Text", cf, "0", false);
         gm.totalHostagesText = Txt("Total Hostages Text", cf, "/ 2", false);
         ui.objectivePanel = Ui("Objective Panel", canvas, false);
@@ -98,10 +98,6 @@ public static class LevelScene
         sm.actions.Add(Act(scoresManager.action.type.deactivate, "Lift Exit Barrier"));
         sm.actions[2].activateDeactivateClass = new scoresManager.action.activateDeactivate { gameobjects = new List<GameObject> { Obj("Exit Sign", null, false) } };
         sm.actions[3].activateDeactivateClass = new scoresManager.action.activateDeactivate { gameobjects = new List<GameObject> { Obj("Exit Barrier") } };
-        sm.actions.Add(Act(scoresManager.action.type.enable, "Hostage Walks Out"));
-        sm.actions.Add(Act(scoresManager.action.type.disable, "Enemy Stops"));
-        sm.actions[4].enableDisableClass = new scoresManager.action.enableDisable { scripts = new List<MonoBehaviour> { ped.GetComponent<AICharacterControl>() } };
-        sm.actions[5].enableDisableClass = new scoresManager.action.enableDisable { scripts = new List<MonoBehaviour> { enemy.GetComponent<AICharacterControl>() } };
 
         awesomeTrigger cp1 = Trigger("Checkpoint");
         cp1.defaultClip = Clip("Checkpoint");
@@ -115,6 +111,10 @@ public static class LevelScene
         cp1.actions[5].enableDisableClass = new awesomeTrigger.action.enableDisable { scripts = new List<MonoBehaviour> { cp1 }, disableClip = Clip("Checkpoint Closed") };
         awesomeTrigger cage = Trigger("Cage");
         cage.actions.Add(new awesomeTrigger.action { actionName = "Free Hostage", triggerType = awesomeTrigger.action.type.sendMessage, subType = awesomeTrigger.action.subtype.onKeypress, key = KeyCode.E, sendMessageClass = new awesomeTrigger.action.sendMessage { functionName = "increaseScore", otherGameObject = gm.gameObject } });
+        sm.actions.Add(Act(scoresManager.action.type.enable, "Hostage Walks Out"));
+        sm.actions.Add(Act(scoresManager.action.type.disable, "Close Cage"));
+        sm.actions[4].enableDisableClass = new scoresManager.action.enableDisable { scripts = new List<MonoBehaviour> { ped.GetComponent<AICharacterControl>() } };
+        sm.actions[5].enableDisableClass = new scoresManager.action.enableDisable { scripts = new List<MonoBehaviour> { cage } };
 
         breakableObject wall = Add<breakableObject>("Wall");
         wall.gameObject.AddComponent<BoxCollider>();
