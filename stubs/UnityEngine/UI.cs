@@ -28,7 +28,8 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
+        float fill = 1;
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
 
     public class Text : Graphic
