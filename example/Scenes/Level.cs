@@ -8,6 +8,8 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityStandardAssets.Characters.ThirdPerson;
 using static Build;
+using AT = awesomeTrigger.action;
+using SA = scoresManager.action;
 
 public static class LevelScene
 {
@@ -18,15 +20,14 @@ public static class LevelScene
         gameManager gm = Add<gameManager>("Game Manager");
         scoresManager sm = Add<scoresManager>("Scores Manager");
         inGameUiManager ui = Add<inGameUiManager>("UI Manager");
-        ma.gameManager = gm;
-        ma.scoresManager = sm;
-        ma.uiManager = ui;
+        ma.gameManager = gm; ma.scoresManager = sm; ma.uiManager = ui;
         for (int i = 0; i < MainMenuScene.Mods.Length; i++)
         {
             var mod = new modActivator.mod { modName = MainMenuScene.Mods[i], modLevelsObject = Obj(MainMenuScene.Mods[i], ma.transform, false), levels = new List<modActivator.mod.level>() };
             for (int j = 0; j < 3; j++)
             {
-                GameObject lv = Obj(MainMenuScene.LevelKey(i, j), mod.modLevelsObject.transform, false);
+                string key = MainMenuScene.LevelKey(i, j);
+                GameObject lv = Obj(key, mod.modLevelsObject.transform, false);
                 Obj("Scenery", lv.transform);
                 Transform targets = Obj("Targets", lv.transform).transform;
                 for (int k = 0; k < j + 2; k++)
@@ -37,7 +38,7 @@ public static class LevelScene
                     cp.events.Add(Event(gm.increaseScore));
                     cp.events.Add(Event(sm.increaseScore, () => cp.gameObject.SetActive(false)));
                 }
-                mod.levels.Add(new modActivator.mod.level { playerprefsString = MainMenuScene.LevelKey(i, j), levelObject = lv, discription = "Drive through the " + (j + 2) + " targets before the time runs out." });
+                mod.levels.Add(new modActivator.mod.level { playerprefsString = key, levelObject = lv, discription = "Drive through the " + (j + 2) + " targets before the time runs out." });
             }
             ma.mods.Add(mod);
         }
@@ -67,11 +68,9 @@ public static class LevelScene
         ui.gameOverPanelRewardedVideo = Panel("Rewarded Game Over Panel", canvas, ui, out ui.gameoverTextRewardVideo);
         Btn("Watch Video", ui.gameOverPanelRewardedVideo.transform, ui.watchVideoButton);
 
-        gm.scoreType = gameManager.score.scorebased;
         gm.playerprefsString = "Missions";
         gm.nextPrefsString = "Level Editor";
         gm.sceneName = "level";
-        gm.loadingType = gameManager.type.autoDelayed;
         gm.delay = 1;
         gm.delayBetweenWin = 2;
         gm.loadingPanel = Ui("Loading Panel", canvas, false);
@@ -89,32 +88,26 @@ public static class LevelScene
         enemy.muzzle = Add<ParticleSystem>("Muzzle", enemy.weaponObject.transform);
         ped.GetComponent<AICharacterControl>().enabled = ped.GetComponent<ThirdPersonCharacter>().enabled = false;
 
-        sm.actions.Add(Act(scoresManager.action.type.animator, "Open Exit Gate"));
-        sm.actions[0].animatorClass = new scoresManager.action.animator { anim = Anim("Exit Gate"), conditiontype = scoresManager.action.animator.type.boolean, conditionName = "open", value = true };
-        sm.actions.Add(Act(scoresManager.action.type.sendMessage, "Finish Off Enemies"));
-        sm.actions[1].sendMessageClass = new scoresManager.action.sendMessage { functionName = "OnHitCar", otherGameObject = new List<scoresManager.action.sendMessage.go>() };
-        foreach (CharHealth c in new[] { enemy, robot }) sm.actions[1].sendMessageClass.otherGameObject.Add(new scoresManager.action.sendMessage.go { targetObjectName = c.name, otherGameObject = c.gameObject });
-        sm.actions.Add(Act(scoresManager.action.type.activate, "Show Exit Sign"));
-        sm.actions.Add(Act(scoresManager.action.type.deactivate, "Lift Exit Barrier"));
-        sm.actions[2].activateDeactivateClass = new scoresManager.action.activateDeactivate { gameobjects = new List<GameObject> { Obj("Exit Sign", null, false) } };
-        sm.actions[3].activateDeactivateClass = new scoresManager.action.activateDeactivate { gameobjects = new List<GameObject> { Obj("Exit Barrier") } };
+        awesomeTrigger cp1 = Trigger("Checkpoint"), cage = Trigger("Cage");
+        var exit = new List<GameObject> { Obj("Exit Sign", null, false), Obj("Exit Barrier") };
+        var targetsOf = new List<SA.sendMessage.go>();
+        foreach (CharHealth c in new[] { enemy, robot }) targetsOf.Add(new SA.sendMessage.go { targetObjectName = c.name, otherGameObject = c.gameObject });
+        sm.actions.Add(new SA { actionName = "Open Exit Gate", triggerType = SA.type.animator, animatorClass = new SA.animator { anim = Anim("Exit Gate"), conditiontype = SA.animator.type.boolean, conditionName = "open", value = true } });
+        sm.actions.Add(new SA { actionName = "Finish Off Enemies", triggerType = SA.type.sendMessage, sendMessageClass = new SA.sendMessage { functionName = "OnHitCar", otherGameObject = targetsOf } });
+        sm.actions.Add(new SA { actionName = "Show Exit Sign", triggerType = SA.type.activate, activateDeactivateClass = new SA.activateDeactivate { gameobjects = exit.GetRange(0, 1) } });
+        sm.actions.Add(new SA { actionName = "Lift Exit Barrier", triggerType = SA.type.deactivate, activateDeactivateClass = new SA.activateDeactivate { gameobjects = exit.GetRange(1, 1) } });
+        sm.actions.Add(new SA { actionName = "Hostage Walks Out", triggerType = SA.type.enable, enableDisableClass = new SA.enableDisable { scripts = new List<MonoBehaviour> { ped.GetComponent<AICharacterControl>() } } });
+        sm.actions.Add(new SA { actionName = "Close Cage", triggerType = SA.type.disable, enableDisableClass = new SA.enableDisable { scripts = new List<MonoBehaviour> { cage } } });
 
-        awesomeTrigger cp1 = Trigger("Checkpoint");
         cp1.defaultClip = Clip("Checkpoint");
-        var types = new[] { awesomeTrigger.action.type.animator, awesomeTrigger.action.type.sendMessage, awesomeTrigger.action.type.activate, awesomeTrigger.action.type.deactivate, awesomeTrigger.action.type.enable, awesomeTrigger.action.type.disable };
-        foreach (var t in types) cp1.actions.Add(new awesomeTrigger.action { actionName = t.ToString(), triggerType = t, updateScores = t == awesomeTrigger.action.type.activate, sendmessageType = awesomeTrigger.action.sendType.Bool, booleanValue = true });
-        cp1.actions[0].animatorClass = new awesomeTrigger.action.animator { anim = Anim("Flag"), conditiontype = awesomeTrigger.action.animator.type.trigger, conditionName = "raise" };
-        cp1.actions[1].sendMessageClass = new awesomeTrigger.action.sendMessage { functionName = "increaseScore", otherGameObject = gm.gameObject };
-        cp1.actions[2].activateDeactivateClass = new awesomeTrigger.action.activateDeactivate { gameobjects = new List<GameObject> { Obj("Ramp", null, false) }, activateClip = Clip("Ramp Up") };
-        cp1.actions[3].activateDeactivateClass = new awesomeTrigger.action.activateDeactivate { gameobjects = new List<GameObject> { Obj("Roadblock") }, deactivateClip = Clip("Roadblock Down") };
-        cp1.actions[4].enableDisableClass = new awesomeTrigger.action.enableDisable { scripts = new List<MonoBehaviour> { ped.GetComponent<ThirdPersonCharacter>() }, enableClip = Clip("Hostage Free") };
-        cp1.actions[5].enableDisableClass = new awesomeTrigger.action.enableDisable { scripts = new List<MonoBehaviour> { cp1 }, disableClip = Clip("Checkpoint Closed") };
-        awesomeTrigger cage = Trigger("Cage");
-        cage.actions.Add(new awesomeTrigger.action { actionName = "Free Hostage", triggerType = awesomeTrigger.action.type.sendMessage, subType = awesomeTrigger.action.subtype.onKeypress, key = KeyCode.E, sendMessageClass = new awesomeTrigger.action.sendMessage { functionName = "increaseScore", otherGameObject = gm.gameObject } });
-        sm.actions.Add(Act(scoresManager.action.type.enable, "Hostage Walks Out"));
-        sm.actions.Add(Act(scoresManager.action.type.disable, "Close Cage"));
-        sm.actions[4].enableDisableClass = new scoresManager.action.enableDisable { scripts = new List<MonoBehaviour> { ped.GetComponent<AICharacterControl>() } };
-        sm.actions[5].enableDisableClass = new scoresManager.action.enableDisable { scripts = new List<MonoBehaviour> { cage } };
+        var free = new AT.sendMessage { functionName = "increaseScore", otherGameObject = gm.gameObject };
+        cp1.actions.Add(new AT { actionName = "Raise Flag", triggerType = AT.type.animator, animatorClass = new AT.animator { anim = Anim("Flag"), conditionName = "raise" } });
+        cp1.actions.Add(new AT { actionName = "Free Hostage", triggerType = AT.type.sendMessage, sendMessageClass = free, sendmessageType = AT.sendType.Bool, booleanValue = true });
+        cp1.actions.Add(new AT { actionName = "Open Ramp", triggerType = AT.type.activate, updateScores = true, activateDeactivateClass = new AT.activateDeactivate { gameobjects = new List<GameObject> { Obj("Ramp", null, false) }, activateClip = Clip("Ramp Up") } });
+        cp1.actions.Add(new AT { actionName = "Clear Roadblock", triggerType = AT.type.deactivate, activateDeactivateClass = new AT.activateDeactivate { gameobjects = new List<GameObject> { Obj("Roadblock") }, deactivateClip = Clip("Roadblock Down") } });
+        cp1.actions.Add(new AT { actionName = "Hostage Moves", triggerType = AT.type.enable, enableDisableClass = new AT.enableDisable { scripts = new List<MonoBehaviour> { ped.GetComponent<ThirdPersonCharacter>() }, enableClip = Clip("Hostage Free") } });
+        cp1.actions.Add(new AT { actionName = "Close Checkpoint", triggerType = AT.type.disable, enableDisableClass = new AT.enableDisable { scripts = new List<MonoBehaviour> { cp1 }, disableClip = Clip("Checkpoint Closed") } });
+        cage.actions.Add(new AT { actionName = "Free Hostage", triggerType = AT.type.sendMessage, subType = AT.subtype.onKeypress, key = KeyCode.E, sendMessageClass = free });
 
         breakableObject wall = Add<breakableObject>("Wall");
         wall.gameObject.AddComponent<BoxCollider>();
@@ -149,8 +142,6 @@ public static class LevelScene
         foreach (UnityAction c in calls) e.AddListener(c);
         return e;
     }
-
-    static scoresManager.action Act(scoresManager.action.type type, string name) { return new scoresManager.action { actionName = name, triggerType = type }; }
 
     static awesomeTrigger Trigger(string name)
     {
