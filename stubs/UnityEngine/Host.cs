@@ -213,7 +213,7 @@ namespace UnityEngine
         public static void UiCall(GameObject g, string name, params object[] args)
         {
             foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
-                foreach (MethodInfo m in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == name && m.GetParameters().Length == args.Length))
+                foreach (MethodInfo m in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(m => m.Name == name && m.GetParameters().Length == args.Length))
                 {
                     object[] values;
                     try { values = args.Select((a, i) => Convert.ChangeType(a, m.GetParameters()[i].ParameterType, CultureInfo.InvariantCulture)).ToArray(); }
@@ -222,7 +222,7 @@ namespace UnityEngine
                     catch (TargetInvocationException e) { Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " (" + mb.GetType().Name + "." + name + ")\n" + e.InnerException.StackTrace); }
                     return;
                 }
-            Debug.LogError("No public method " + name + " with " + args.Length + " argument(s) on " + g.name + ".");
+            Debug.LogError("No method " + name + " with " + args.Length + " argument(s) on " + g.name + ".");
         }
 
         internal static void Invoke(MonoBehaviour owner, string method, float t, float repeat)
