@@ -78,13 +78,8 @@ public class adsController : MonoBehaviour, IInterstitialAdListener, IBannerAdLi
         print("Video shown");
     }
 
-    /// <summary>
-    /// reward() also runs from onRewardedVideoFinished, so one video can call reward() twice.
-    /// reward() has to stay harmless when repeated.
-    /// </summary>
     public void onRewardedVideoClosed(bool finished)
     {
-        reward();
         print("Video closed");      
     }
 
