@@ -174,7 +174,7 @@ public class VehicleSelection : MonoBehaviour
 
 					PlayerPrefs.SetString (vehicles [currentIndex].name, vehicles [currentIndex].state);
 
-					vehicles [currentIndex].selected = true;
+					vehicles [i].selected = i == selectedVehicle;
 				} 
 				else 
 				{
@@ -184,7 +184,7 @@ public class VehicleSelection : MonoBehaviour
 			} 
 			else 
 			{
-				vehicles [currentIndex].selected = false;
+				vehicles [i].selected = i == selectedVehicle;
 			}
 		}
 
