@@ -103,7 +103,6 @@ namespace UnityEngine
     {
         internal int scene, steps;
         public bool allowSceneActivation = true;
-        public bool isDone { get; internal set; }
         public float progress { get { return steps / 10f; } }
     }
 
@@ -115,7 +114,6 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path) { return Host.resources.TryGetValue(path, out Object o) ? o : null; }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
     }
 
     public static class Handheld { public static void Vibrate() { Debug.Log("Handheld.Vibrate"); } }

@@ -149,7 +149,7 @@ namespace UnityEngine
             foreach (var d in doomed.ToList()) if (d.Value <= time) { doomed.Remove(d); DestroyNow(d.Key); }
             foreach (AsyncOperation op in loads.ToList())
             {
-                if (op.progress >= 0.9f && op.allowSceneActivation) { op.isDone = true; pendingScene = op.scene; }
+                if (op.progress >= 0.9f && op.allowSceneActivation) pendingScene = op.scene;
                 else op.steps = Math.Min(op.steps + 1, 9);
             }
             if (pendingScene >= 0) Load(pendingScene);
