@@ -10,7 +10,6 @@ public class LevelTests
 {
     static GameObject Find(string name) { return Host.Find(name, false); }
     static int Count(string log, string line) { return log.Split('\n').Count(l => l == line); }
-    static string Log(Action a) { int n = Host.Lines.Count; a(); return string.Join("\n", Host.Lines.Skip(n)); }
 
     /// <summary>A new game straight in the level (City Level 1), its objective panel closed unless asked.</summary>
     static void Level(bool start = true)
@@ -210,7 +209,7 @@ public class LevelTests
         void Shows(Action show, GameObject panel, Text text, string message, string sound, float delay = 0)
         {
             panel.SetActive(false);
-            string log = Log(show);
+            string log = Play.Log(show);
             if (delay > 0) { Assert.False(panel.activeSelf); log += Play.Run("wait " + delay, "frames 5"); }
             Assert.True(panel.activeSelf);
             Assert.Equal(message, text.text);

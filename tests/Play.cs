@@ -18,10 +18,13 @@ public static class Play
     }
 
     /// <summary>Runs command lines and returns the log lines they printed.</summary>
-    public static string Run(params string[] lines)
+    public static string Run(params string[] lines) { return Log(() => { foreach (string line in lines) Player.Run(line); }); }
+
+    /// <summary>Runs an action and returns the log lines it printed.</summary>
+    public static string Log(Action action)
     {
         int from = Host.Lines.Count;
-        foreach (string line in lines) Player.Run(line);
+        action();
         return string.Join("\n", Host.Lines.Skip(from));
     }
 

@@ -79,6 +79,16 @@ public static class Build
         return b;
     }
 
+    /// <summary>An inactive panel holding its message text, named after the panel ("Win Panel": "Win Text").</summary>
+    public static GameObject Panel(string name, Transform parent, out Text text)
+    {
+        GameObject p = Ui(name, parent, false);
+        text = Txt(name.Replace("Panel", "Text"), p.transform);
+        return p;
+    }
+
+    public static AudioClip Clip(string name) { return new AudioClip { name = name }; }
+
     public static Sprite Icon(string name)
     {
         var t = new Texture2D(64, 64);

@@ -107,24 +107,17 @@ public static class EditorScene
         gm.objectivePanel = Ui("Objective Panel", p, false);
         gm.objectiveText = Txt("Objective Text", gm.objectivePanel.transform);
         gm.objectiveDescription = "Drive from the spawn point to the finishing point.";
-        gm.winPanel = Ui("Win Panel", p, false);
-        gm.winText = Txt("Win Text", gm.winPanel.transform);
+        gm.winPanel = Panel("Win Panel", p, out gm.winText);
         gm.winMessage = "Level completed!";
         Btn("Restart", gm.winPanel.transform, gm.restartButton);
-        gm.losePanel = Ui("Lose Panel", p, false);
-        gm.loseText = Txt("Lose Text", gm.losePanel.transform);
+        gm.losePanel = Panel("Lose Panel", p, out gm.loseText);
         gm.loseMessage = "You lost.";
-        gm.gameOverPanel = Ui("Game Over Panel", p, false);
-        gm.gameoverText = Txt("Game Over Text", gm.gameOverPanel.transform);
+        gm.gameOverPanel = Panel("Game Over Panel", p, out gm.gameoverText);
         gm.gameoverMessage = "Game over.";
-        gm.gameOverPanelRewardedVideo = Ui("Game Over Video Panel", p, false);
-        gm.gameoverTextRewardVideo = Txt("Game Over Video Text", gm.gameOverPanelRewardedVideo.transform);
+        gm.gameOverPanelRewardedVideo = Panel("Game Over Video Panel", p, out gm.gameoverTextRewardVideo);
         gm.gameoverMessageRewardVideo = "Game over. Watch a video to go on?";
         Btn("Watch Video", gm.gameOverPanelRewardedVideo.transform, gm.watchVideoButton);
-        gm.winClip = new AudioClip { name = "Win" };
-        gm.loseClip = new AudioClip { name = "Lose" };
-        gm.gameOverClip = new AudioClip { name = "Game Over" };
-        gm.objectiveClip = new AudioClip { name = "Objective" };
+        gm.winClip = Clip("Win"); gm.loseClip = Clip("Lose"); gm.gameOverClip = Clip("Game Over"); gm.objectiveClip = Clip("Objective");
     }
 
     static Button Template(string name)

@@ -134,8 +134,6 @@ public static class LevelScene
         }
     }
 
-    static AudioClip Clip(string name) { return new AudioClip { name = name }; }
-
     static UnityEvent Event(params UnityAction[] calls)
     {
         var e = new UnityEvent();
@@ -154,8 +152,7 @@ public static class LevelScene
     /// <summary>An inactive panel with its message text and the restart and main menu buttons.</summary>
     static GameObject Panel(string name, Transform canvas, inGameUiManager ui, out Text text)
     {
-        GameObject p = Ui(name, canvas, false);
-        text = Txt(name.Replace("Panel", "Text"), p.transform);
+        GameObject p = global::Build.Panel(name, canvas, out text);
         Btn("Restart", p.transform, ui.restartButton);
         Btn("Main Menu", p.transform, ui.mainmenuButton);
         return p;

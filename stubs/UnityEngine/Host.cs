@@ -82,7 +82,8 @@ namespace UnityEngine
             return i;
         }
 
-        internal static IEnumerable<GameObject> Live() { return all.Where(g => !g.destroyed && g.activeInHierarchy).ToList(); }
+        internal static IEnumerable<GameObject> Live() { return all.Where(Shown).ToList(); }
+        static bool Shown(GameObject g) { return !g.destroyed && g.activeInHierarchy; }
         static IEnumerable<Behaviour> Running() { return Live().SelectMany(g => g.components).OfType<Behaviour>().Where(b => b.enabled && b.awoken).ToList(); }
         internal static GameObject Root(Object o)
         {
@@ -116,7 +117,7 @@ namespace UnityEngine
         internal static void Deactivate(GameObject g)
         {
             foreach (Behaviour b in g.GetComponentsInChildren<Behaviour>()) Enable(b, false);
-            routines.RemoveAll(r => r.owner.gameObject == g || r.owner.transform.GetComponentsInParent<Transform>(true).Any(t => t.gameObject == g));
+            routines.RemoveAll(r => r.owner.GetComponentsInParent<Transform>(true).Any(t => t.gameObject == g));
         }
 
         // ---- frame ----
@@ -133,7 +134,7 @@ namespace UnityEngine
 
             foreach (Behaviour b in Running()) if (!b.started && Alive(b)) { b.started = true; Call(b, "Start"); }
             foreach (Behaviour b in Running()) if (b.started && Alive(b)) Call(b, "Update");
-            foreach (var p in contacts.ToList()) if (Live().Contains(p.Key) && Live().Contains(p.Value)) Touch(p.Key, p.Value, "OnTriggerStay");
+            foreach (var p in contacts.ToList()) if (Shown(p.Key) && Shown(p.Value)) Touch(p.Key, p.Value, "OnTriggerStay");
             foreach (Inv i in invokes.ToList())
             {
                 if (!invokes.Contains(i) || i.due > time) continue;
@@ -314,11 +315,10 @@ namespace UnityEngine
         internal static void Defaults(object o, int depth)
         {
             if (depth > 6) return;
-            Type stop = o is Component ? typeof(MonoBehaviour) : typeof(object);
             if (o is Component && !(o is MonoBehaviour)) return;
             foreach (FieldInfo f in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
-                if (f.DeclaringType == stop || f.IsInitOnly) continue;
+                if (f.IsInitOnly) continue;
                 Type t = f.FieldType;
                 object v = f.GetValue(o);
                 if (v == null)
@@ -347,18 +347,15 @@ namespace UnityEngine
             var map = new Dictionary<object, object>();
             GameObject dst = Clone(src, map);
             dst.name = src.name + "(Clone)";
-            dst.transform.parentTransform = null;
             if (parent != null) dst.transform.SetParent(parent, false);
             foreach (var pair in map.ToList()) if (pair.Key is Component sc) CopyFields(sc, (Component)pair.Value, map);
-            if (!building && dst.activeInHierarchy) foreach (Transform t in dst.GetComponentsInChildren<Transform>()) foreach (Component c in t.gameObject.components.ToList()) Wake(c);
+            if (dst.activeInHierarchy) Activate(dst);
             return original is GameObject ? dst : (Object)map[original];
         }
 
         static GameObject Clone(GameObject src, Dictionary<object, object> map)
         {
-            building = true;
             var g = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
-            building = false;
             g.tag = src.tag; g.layer = src.layer; g.active = src.active;
             map[src] = g;
             map[src.transform] = g.transform;
