@@ -53,7 +53,12 @@ public static class Player
     /// <summary>Runs one command line; see the README for the commands.</summary>
     public static void Run(string line)
     {
-        List<string> w = Split(line);
+        try { Do(Split(line)); }
+        catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message); }
+    }
+
+    static void Do(List<string> w)
+    {
         if (w.Count == 0) return;
         GameObject a = null, b = null;
         switch (w[0])

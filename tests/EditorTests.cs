@@ -139,7 +139,11 @@ public class EditorTests
     [Fact]
     public void AnIrregularNameIsReported()
     {
-        Assert.Contains("Irregular expression detected", Editor(Save("bad-name!")));
+        string log = Editor(Save("maps/one"));
+        Assert.Contains("Irregular expression detected", log);
+        Assert.Contains("Error: DirectoryNotFoundException", log);
+        Assert.Contains("couldn't be loaded", Play.Run("scene nowhere", "click \"Ramp Button\"", "frames 1"));
+        Assert.True(T("Ramp"));
     }
 
     [Fact]

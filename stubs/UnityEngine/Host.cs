@@ -64,6 +64,7 @@ namespace UnityEngine
 
         public static void Load(int index)
         {
+            Action build = scenes[index];
             pendingScene = -1;
             loads.Clear();
             Kill(all.Where(g => !Root(g).keep).ToList());
@@ -71,7 +72,7 @@ namespace UnityEngine
             resources.Clear();
             Application.loadedLevel = index;
             building = true;
-            try { scenes[index](); } finally { building = false; }
+            try { build(); } finally { building = false; }
             foreach (GameObject g in all.ToList()) if (Awake(g)) foreach (Component c in g.components.ToList()) Wake(c);
         }
 
