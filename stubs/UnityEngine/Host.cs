@@ -201,13 +201,7 @@ namespace UnityEngine
             bool received = false;
             if (g.activeInHierarchy)
                 foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
-                {
-                    MethodInfo m = Find(mb.GetType(), name, value, value != null);
-                    if (m == null) continue;
-                    received = true;
-                    try { Run(mb, m, value); }
-                    catch (TargetInvocationException e) { Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " (" + mb.GetType().Name + "." + name + ")"); }
-                }
+                    if (Find(mb.GetType(), name, value, value != null) != null) { received = true; Call(mb, name, value); }
             if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
         }
 
@@ -412,11 +406,13 @@ namespace UnityEngine
         }
 
         // ---- contacts and mouse ----
+        static List<MonoBehaviour> Scripts(GameObject g) { return g.components.OfType<MonoBehaviour>().Where(x => x.enabled).ToList(); }
+
         static void Touch(GameObject a, GameObject b, string message)
         {
             Collider ca = a.GetComponent<Collider>(), cb = b.GetComponent<Collider>();
-            foreach (MonoBehaviour mb in b.components.OfType<MonoBehaviour>().Where(x => x.enabled).ToList()) Call(mb, message, ca);
-            foreach (MonoBehaviour mb in a.components.OfType<MonoBehaviour>().Where(x => x.enabled).ToList()) Call(mb, message, cb);
+            foreach (MonoBehaviour mb in Scripts(b)) Call(mb, message, ca);
+            foreach (MonoBehaviour mb in Scripts(a)) Call(mb, message, cb);
         }
 
         /// <summary>A's collider enters B's trigger.</summary>
@@ -430,13 +426,13 @@ namespace UnityEngine
         {
             Rigidbody rb = a.GetComponent<Rigidbody>();
             if (rb) rb.velocity = velocity;
-            foreach (MonoBehaviour mb in b.components.OfType<MonoBehaviour>().Where(x => x.enabled).ToList()) Call(mb, "OnCollisionEnter", new Collision { gameObject = a, collider = a.GetComponent<Collider>() });
-            foreach (MonoBehaviour mb in a.components.OfType<MonoBehaviour>().Where(x => x.enabled).ToList()) Call(mb, "OnCollisionEnter", new Collision { gameObject = b, collider = b.GetComponent<Collider>() });
+            foreach (MonoBehaviour mb in Scripts(b)) Call(mb, "OnCollisionEnter", new Collision { gameObject = a, collider = a.GetComponent<Collider>() });
+            foreach (MonoBehaviour mb in Scripts(a)) Call(mb, "OnCollisionEnter", new Collision { gameObject = b, collider = b.GetComponent<Collider>() });
         }
 
         public static void Mouse(GameObject g, bool down)
         {
-            foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().Where(x => x.enabled).ToList()) Call(mb, down ? "OnMouseDown" : "OnMouseUp");
+            foreach (MonoBehaviour mb in Scripts(g)) Call(mb, down ? "OnMouseDown" : "OnMouseUp");
         }
 
         /// <summary>An object by name: an active one first, else (unless activeOnly) any in the scene.</summary>
