@@ -263,6 +263,7 @@ public class mainUi : MonoBehaviour
         isLoading = true;
         loadingPanel.SetActive(isLoading);
         async = Application.LoadLevelAsync(sceneName);
+        async.allowSceneActivation = false;
         print("Loading " + sceneName + "Level...");
     }
 

@@ -151,8 +151,8 @@ namespace UnityEngine
             foreach (var d in doomed.ToList()) if (d.Value <= time) { doomed.Remove(d); DestroyNow(d.Key); }
             foreach (AsyncOperation op in loads.ToList())
             {
+                op.steps = Math.Min(op.steps + 1, 9);
                 if (op.progress >= 0.9f && op.allowSceneActivation) pendingScene = op.scene;
-                else op.steps = Math.Min(op.steps + 1, 9);
             }
             if (pendingScene >= 0) Load(pendingScene);
         }
