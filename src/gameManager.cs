@@ -137,6 +137,7 @@ public class gameManager : MonoBehaviour {
 		loadingPanel.SetActive (isLoading);
 
 		async = Application.LoadLevelAsync (sceneName);
+		async.allowSceneActivation = false;
 		print ("Loading " + sceneName + "Level...");
 	}
 
