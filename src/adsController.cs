@@ -27,9 +27,9 @@ public class adsController : MonoBehaviour, IInterstitialAdListener, IBannerAdLi
     {
         // If another adsController is found, that object is destroyed and this newer one is kept
         // as the instance.
-        if(FindObjectOfType<adsController>() != this)
+        if(instance != null && instance != this)
         {
-            Destroy(FindObjectOfType<adsController>().gameObject);
+            Destroy(instance.gameObject);
         }
         DontDestroyOnLoad(this);
         instance = this;
