@@ -255,6 +255,11 @@ public class VehicleSelection : MonoBehaviour
 
         vehicles [currentIndex].vehicleObject.SetActive (true);
 
+		if (EVP.VehicleCameraController.instance) 
+		{
+			EVP.VehicleCameraController.instance.setTarget (vehicles [currentIndex].vehicleObject.transform);
+		}
+
 		updateButtons ();
 	}
 
@@ -392,7 +397,10 @@ public class VehicleSelection : MonoBehaviour
 
         if (vehicles[currentIndex].purchased && vehicles[currentIndex].weapons[index].purchased && !vehicles[currentIndex].weapons[index].selected)
         {
-            vehicles[currentIndex].weapons[index].selected = true;
+            for (int i = 0; i < vehicles[currentIndex].weapons.Count; i++)
+            {
+                vehicles[currentIndex].weapons[i].selected = i == index;
+            }
 
             vehicles[currentIndex].lastUsedWeaponIndex = index;
 

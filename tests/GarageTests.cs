@@ -28,6 +28,7 @@ public class GarageTests
         Play.Run("click Previous", "click Previous");
         Assert.Equal(new[] { false, false, true }, Shown(vs));
         Assert.Equal("Monster", vs.productName.text);
+        Assert.Equal("Monster", Play.Get<EVP.VehicleCameraController>("Main Camera").target.name);
         Play.Run("click Next");
         Assert.Equal(new[] { true, false, false }, Shown(vs));
     }
@@ -44,6 +45,7 @@ public class GarageTests
         Assert.Equal("purchased", PlayerPrefs.GetString("Truck"));
         Assert.Equal(1, PlayerPrefs.GetInt("Selected Vehicle"));
         Assert.False(vs.purchaseButton.interactable || vs.selectButton.interactable);
+        Assert.Equal(new[] { false, true, false }, vs.vehicles.Select(v => v.selected));
         Play.Run("click Next", "click Purchase");
         Assert.True(Play.Get<Transform>("Watch Video Panel").gameObject.activeSelf);
         Assert.Equal(4000, vs.totalCash);
@@ -99,6 +101,8 @@ public class GarageTests
         Assert.True(w[1].purchased && w[1].selected && w[1].weaponObject.activeSelf);
         Assert.False(w[0].purchased || w[0].weaponObject.activeSelf);
         Assert.Equal(1, vs.vehicles[0].lastUsedWeaponIndex);
+        Play.Run("click Weapons", "click \"Pick Machine Gun\"", "click \"Buy Weapon\"", "click Equip", "click \"Pick Rocket Launcher\"", "click Equip");
+        Assert.Equal(1, PlayerPrefs.GetInt("Buggy/last selected weapon/"));
     }
 
     [Fact]
