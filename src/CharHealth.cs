@@ -194,7 +194,10 @@ public class CharHealth : MonoBehaviour
 					weaponObject.AddComponent<Rigidbody>();
 				}
 
-				weaponObject.AddComponent<BoxCollider>();
+				if (!weaponObject.GetComponent<BoxCollider>())
+				{
+					weaponObject.AddComponent<BoxCollider>();
+				}
 
 				weaponObject.transform.parent = null;
 
@@ -301,7 +304,12 @@ public class CharHealth : MonoBehaviour
 					weaponObject.AddComponent<Rigidbody>();
 				}
 
-				weaponObject.AddComponent<BoxCollider>();
+				if (!weaponObject.GetComponent<BoxCollider>())
+				{
+					weaponObject.AddComponent<BoxCollider>();
+				}
+
+				weaponObject.transform.parent = null;
 
 			Destroy(aicontroller);
 			Destroy(tpCharacter);

@@ -82,7 +82,10 @@ public class TimeController : MonoBehaviour
     private void Awake()
     {
         instance = this;
-        timeText.text = " ";
+        if (timeText)
+        {
+            timeText.text = " ";
+        }
     }
 
     // Use this for initialization

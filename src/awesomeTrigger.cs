@@ -82,7 +82,7 @@ public class awesomeTrigger : MonoBehaviour {
                         print("Send Message Function Initiated.");
 
                         // The value sent follows sendmessageType. integerValue is a float field,
-                        // so the Integer case delivers a float to the receiver.
+                        // so the Integer case sends it cast to int.
                         switch (actions[i].sendmessageType)
                         {
                             case action.sendType.Bool:
@@ -94,7 +94,7 @@ public class awesomeTrigger : MonoBehaviour {
                                 go.SendMessage(actions[i].sendMessageClass.functionName, actions[i].stringValue, SendMessageOptions.DontRequireReceiver);
                                 break;
                             case action.sendType.Integer:
-                                go.SendMessage(actions[i].sendMessageClass.functionName, actions[i].integerValue, SendMessageOptions.DontRequireReceiver);
+                                go.SendMessage(actions[i].sendMessageClass.functionName, (int)actions[i].integerValue, SendMessageOptions.DontRequireReceiver);
                                 break;
                             case action.sendType.Float:
                                 go.SendMessage(actions[i].sendMessageClass.functionName, actions[i].floatValue, SendMessageOptions.DontRequireReceiver);
@@ -137,8 +137,7 @@ public class awesomeTrigger : MonoBehaviour {
 
 
     /// <summary>
-    /// The loop returns at the first completed action in list order, so actions after it are not
-    /// checked either.
+    /// Completed actions are skipped, so each keypress action runs once.
     /// </summary>
     private void OnTriggerStay(Collider col)
     {
@@ -146,7 +145,7 @@ public class awesomeTrigger : MonoBehaviour {
         {
             if (actions[i].taskCompleted)
             {
-                return;
+                continue;
             }
 
             if (actions[i].subType == action.subtype.onKeypress)
@@ -232,13 +231,16 @@ public class awesomeTrigger : MonoBehaviour {
 
 
     /// <summary>
-    /// Iterates over every action in the list, not just the caller. With 3 actions, 3 clips play at
-    /// once and each target is set 3 times to the same value.
+    /// Only the action that owns the target list plays its clip and sets its targets.
     /// </summary>
     void perform(List<GameObject> targets, bool value)
 	{
 		for(int i=0;i<actions.Count;i++)
 		{
+			if (actions[i].activateDeactivateClass.gameobjects != targets)
+			{
+				continue;
+			}
 			if (value)
 			{
 				if (actions[i].activateDeactivateClass.activateClip)
@@ -270,13 +272,16 @@ public class awesomeTrigger : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Same pattern for scripts. The number of clips and enable writes equals the number of actions
-	/// in the list.
+	/// Same pattern for scripts.
 	/// </summary>
 	void perform(List<MonoBehaviour> targets, bool value)
 	{
 		for(int i=0;i<actions.Count;i++)
 		{
+			if (actions[i].enableDisableClass.scripts != targets)
+			{
+				continue;
+			}
 			if (value)
 			{
 				if (actions[i].enableDisableClass.enableClip)
@@ -344,7 +349,7 @@ public class awesomeTrigger : MonoBehaviour {
 		[Space(10)]
 		public float floatValue;
 		/// <summary>
-		/// Declared as float even though it is sent for the Integer type.
+		/// Declared as float; the Integer type sends it cast to int.
 		/// </summary>
 		public float integerValue;
 		public bool booleanValue;

@@ -148,7 +148,7 @@ public class gameManager : MonoBehaviour {
 
 	/// <summary>
 	/// Scores are capped at scoresToWin. With scoresToWin 3, the third call triggers the win,
-	/// unless the game is over.
+	/// unless the game is over or already won.
 	/// </summary>
 	public void increaseScore ()
 	{
@@ -160,7 +160,7 @@ public class gameManager : MonoBehaviour {
 			}
 
 
-			if (scores >= scoresToWin && !inGameUiManager.instance.gameOver)
+			if (scores >= scoresToWin && !inGameUiManager.instance.gameOver && !inGameUiManager.instance.win)
 			{
 				inGameUiManager.instance.win = true;
 

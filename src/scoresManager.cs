@@ -124,7 +124,7 @@ public class scoresManager : MonoBehaviour {
 
 		}
 
-		if (currentScores == scoresToWin) {
+		if (currentScores == scoresToWin && !completed) {
 
 			completed = true;
 

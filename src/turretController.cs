@@ -30,11 +30,11 @@ public class turretController : MonoBehaviour
     }
     void Update()
     {
-        turnInput = Mathf.Lerp(movement, ControlFreak2.CF2Input.GetAxis("Mouse X"), Time.deltaTime * turnSpeed);
+        turnInput = Mathf.Lerp(turnInput, ControlFreak2.CF2Input.GetAxis("Mouse X"), Time.deltaTime * turnSpeed);
         Quaternion rootRotation = Quaternion.LookRotation(camController.forward, turretObject.up);
         rootRotation.x = 0;
         rootRotation.z = 0;
-        turretObject.localRotation = Quaternion.Lerp(turretObject.localRotation, rootRotation, Time.deltaTime * turnSpeed);
+        turretObject.rotation = Quaternion.Lerp(turretObject.rotation, rootRotation, Time.deltaTime * turnSpeed);
     }
 
 }

@@ -197,7 +197,7 @@ public class EditorTests
         Assert.Equal(Color.blue, truck.GetChild(0).GetComponent<Renderer>().sharedMaterials[0].color);
         Assert.True(truck.GetChild(2).gameObject.activeSelf);
         Assert.False(truck.GetChild(1).gameObject.activeSelf);
-        Assert.Equal(Cam.eulerAngles.y, T("Turret").localRotation.eulerAngles.y, 1);
+        Assert.Equal(Cam.eulerAngles.y, T("Turret").rotation.eulerAngles.y, 1);
     }
 
     [Fact]

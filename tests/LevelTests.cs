@@ -11,6 +11,8 @@ public class LevelTests
     static GameObject Find(string name) { return Host.Find(name, false); }
     static int Count(string log, string line) { return log.Split('\n').Count(l => l == line); }
 
+    class Tally : MonoBehaviour { public int total; void Add(int n) { total += n; } }
+
     /// <summary>A new game straight in the level (City Level 1), its objective panel closed unless asked.</summary>
     static void Level(bool start = true)
     {
@@ -62,6 +64,8 @@ public class LevelTests
         Assert.Equal("unlocked", PlayerPrefs.GetString("Level Editor"));
         Assert.Equal(500, PlayerPrefs.GetInt("cash"));
         Assert.Equal(1, PlayerPrefs.GetInt("Current Level"));
+        Play.Run("call \"Game Manager\" increaseScore");
+        Assert.Equal(500, PlayerPrefs.GetInt("cash"));
 
         Play.Run("call \"Game Manager\" increaseScore true");
         Assert.Equal(1, gameManager.instance.numberOfHostagesFreed);
@@ -109,15 +113,18 @@ public class LevelTests
         Assert.True(Play.Get<ThirdPersonCharacter>("Pedestrian").enabled);
         Assert.False(Play.Get<awesomeTrigger>("Checkpoint").enabled);
         Assert.Equal(1, gameManager.instance.scores);
-        foreach (string clip in new[] { "Ramp Up", "Roadblock Down", "Hostage Free", "Checkpoint Closed" })
-            Assert.Contains("AudioSource.PlayOneShot: " + clip, log);
+        Assert.Equal(new[] { "Ramp Up", "Roadblock Down", "Hostage Free", "Checkpoint Closed" },
+            log.Split('\n').Where(l => l.StartsWith("AudioSource.PlayOneShot: ")).Select(l => l.Substring(25)));
 
+        Tally tally = Find("Cage").AddComponent<Tally>();
+        Play.Get<awesomeTrigger>("Cage").actions.Add(new awesomeTrigger.action { integerValue = 3, sendMessageClass = new awesomeTrigger.action.sendMessage { functionName = "Add", otherGameObject = tally.gameObject } });
         Play.Run("enter Enemy Cage", "key E");
         Assert.Equal(1, gameManager.instance.numberOfHostagesFreed);
         Play.Run("enter Buggy Cage", "hold E", "frames 3");
         Assert.Equal(1, gameManager.instance.numberOfHostagesFreed);
         Play.Run("release E", "frames 1");
         Assert.Equal(2, gameManager.instance.numberOfHostagesFreed);
+        Assert.Equal(3, tally.total);
         Play.Run("key E", "key E");
         Assert.Equal(2, gameManager.instance.numberOfHostagesFreed);
     }

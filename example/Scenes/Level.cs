@@ -107,6 +107,7 @@ public static class LevelScene
         cp1.actions.Add(new AT { actionName = "Clear Roadblock", triggerType = AT.type.deactivate, activateDeactivateClass = new AT.activateDeactivate { gameobjects = new List<GameObject> { Obj("Roadblock") }, deactivateClip = Clip("Roadblock Down") } });
         cp1.actions.Add(new AT { actionName = "Hostage Moves", triggerType = AT.type.enable, enableDisableClass = new AT.enableDisable { scripts = new List<MonoBehaviour> { ped.GetComponent<ThirdPersonCharacter>() }, enableClip = Clip("Hostage Free") } });
         cp1.actions.Add(new AT { actionName = "Close Checkpoint", triggerType = AT.type.disable, enableDisableClass = new AT.enableDisable { scripts = new List<MonoBehaviour> { cp1 }, disableClip = Clip("Checkpoint Closed") } });
+        cage.actions.Add(new AT { actionName = "Sound Alarm", triggerType = AT.type.animator, animatorClass = new AT.animator { anim = Anim("Alarm"), conditionName = "ring" } });
         cage.actions.Add(new AT { actionName = "Free Hostage", triggerType = AT.type.sendMessage, subType = AT.subtype.onKeypress, key = KeyCode.E, sendMessageClass = free });
 
         breakableObject wall = Add<breakableObject>("Wall");
