@@ -187,7 +187,7 @@ public class GhostFreeRoamCamera : MonoBehaviour
         {
             float val = resetCurve.Evaluate(resetSpeed);
             transform.position = storedPosition;
-            transform.LookAt(-storedPosition);
+            transform.rotation = storedRotation;
             if (approximatePositions(transform.position, storedPosition))
             {
                 loadCameraTransforms = false;
@@ -207,11 +207,12 @@ public class GhostFreeRoamCamera : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves storedRotation as it was.
+    /// Stores a rotation that faces the world origin, where new objects are placed.
     /// </summary>
     public void setCameraTransforms(bool val, Vector3 pos)
     {
         storedPosition = pos;
+        storedRotation = Quaternion.LookRotation(-pos);
         loadCameraTransforms = val;
         print("Camera Transforms all set.");
     }

@@ -109,12 +109,13 @@ public class SaveLoadUI : MonoBehaviour {
 
 				}
 
-				// Every listed save needs a matching png, or ReadAllBytes throws and the remaining
-				// buttons are not built.
-				byte[] bytes = System.IO.File.ReadAllBytes (path + name + ".png");
+				// A save without a matching png keeps the blank texture.
+				if (System.IO.File.Exists (path + name + ".png")) {
+					byte[] bytes = System.IO.File.ReadAllBytes (path + name + ".png");
 
-				// LoadImage resizes the texture to the image, so 100x100 is only a placeholder.
-				tex.LoadImage (bytes);
+					// LoadImage resizes the texture to the image, so 100x100 is only a placeholder.
+					tex.LoadImage (bytes);
+				}
 				tex.name = name;
 
 				// The pivot sits at the bottom-left corner.
@@ -185,6 +186,8 @@ public class SaveLoadUI : MonoBehaviour {
 
 				Debug.Log ("Irregular expression detected");
 
+				return;
+
 			}
 
 
@@ -206,6 +209,7 @@ public class SaveLoadUI : MonoBehaviour {
 			RenderTexture.active = rt;
 			screenShot.ReadPixels (new Rect(0, 0, 512, 512), 0, 0);
 			screenShot.Apply();
+			Destroy (tempTexture);
 			tempTexture = screenShot;
 			cam.targetTexture = null;
 			RenderTexture.active = null;
@@ -275,6 +279,8 @@ public class SaveLoadUI : MonoBehaviour {
 		// wait.
 		for (int i = 0; i < buttons.Count; i++) {
 		
+			Destroy (buttons [i].image.sprite.texture);
+			Destroy (buttons [i].image.sprite);
 			Destroy (buttons [i].gameObject);
 		
 		}
@@ -320,9 +326,11 @@ public class SaveLoadUI : MonoBehaviour {
 
 			}
 
-			byte[] bytes = System.IO.File.ReadAllBytes (path + name + ".png");
+			if (System.IO.File.Exists (path + name + ".png")) {
+				byte[] bytes = System.IO.File.ReadAllBytes (path + name + ".png");
 
-			tex.LoadImage (bytes);
+				tex.LoadImage (bytes);
+			}
 			tex.name = name;
 
 			Sprite sp = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), new Vector2 (0, 0));

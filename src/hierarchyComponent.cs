@@ -56,8 +56,8 @@ public class hierarchyComponent : MonoBehaviour {
     public void removeObject(GameObject obj) {
         for (int i = 0; i < objects.Count; i++) {
             if (objects[i].obj == obj) {
-                if (objects.Count > 0) {
-                    if (i - 1 > 0) {
+                if (objects.Count > 1) {
+                    if (i - 1 >= 0) {
                         if (objects[i - 1] != null) {
                             TransformGizmo.instance.target = objects[i - 1].obj.transform;
                         }
@@ -87,8 +87,8 @@ public class hierarchyComponent : MonoBehaviour {
             GhostFreeRoamCamera.instance.resetPosRot();
         }
         else {
-            Camera.main.transform.LookAt(centrePoint());
             Camera.main.transform.position = centrePoint() + offset;
+            Camera.main.transform.LookAt(centrePoint());
         }
 
         
@@ -105,6 +105,7 @@ public class hierarchyComponent : MonoBehaviour {
 
         if (objects.Count > 0) {
 
+            bounds = new Bounds(objects[0].obj.transform.position, Vector3.zero);
             for (int i = 0; i < objects.Count; i++) {
                 bounds.Encapsulate(objects[i].obj.transform.position);
             }

@@ -24,7 +24,7 @@ public class mouseDrag : MonoBehaviour {
         	Vector3 objPos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, mousePos.z));
 			// Height is kept, so dragging moves only across the x/z plane. The grab offset stops
 			// the object from jumping to the cursor.
-			transform.position = new Vector3(Mathf.RoundToInt(objPos.x) - distance.x, transform.position.y , Mathf.RoundToInt(objPos.z - distance.z));
+			transform.position = new Vector3(Mathf.RoundToInt(objPos.x - distance.x), transform.position.y , Mathf.RoundToInt(objPos.z - distance.z));
 		}
 	}
 

@@ -60,6 +60,11 @@ public class EditorTests
         Assert.Equal(Color.black, obstacle.GetComponentInChildren<Text>().color);
         Play.Run("key I");
         Near(new Vector3(0, 20, -25), Cam.position);
+        Near(-Cam.position.normalized, Cam.forward);
+        hierarchyComponent.instance.removeObject(T("Obstacle").gameObject);
+        Assert.Same(T("Ramp"), TransformGizmo.instance.target);
+        Play.Run("click Ramp", "pointer 400 300", "press Ramp", "pointer 450 350", "frames 1", "unpress Ramp", "key I");
+        Near(new Vector3(5, 20, -22), Cam.position);
         Play.Run("click \"Map Button(Clone)\"", "frames 2");
         Assert.True(Cam.position.z < -20);
         Play.Run("key I");
@@ -100,7 +105,9 @@ public class EditorTests
     public void SaveThenLoadGivesBackTheSavedMapAndCamera()
     {
         Editor("click \"Ramp Button\"", "click \"Spawn Point Button\"", "frames 2", "pointer 400 300", "press Ramp", "pointer 450 350", "frames 1", "unpress Ramp", "hold W", "frames 5", "release W");
+        Play.Run("mouse 1 0");
         Vector3 cam = Cam.position;
+        Quaternion turn = Cam.rotation;
         Play.Run(Save("map 1"));
         string folder = Path.Combine(data, "Saved Games");
         Assert.True(File.Exists(Path.Combine(folder, "map 1.png")) && File.Exists(Path.Combine(folder, "map 1.json")));
@@ -113,6 +120,7 @@ public class EditorTests
         Assert.Equal(new[] { "Ramp", "Spawn Point" }, Object.FindObjectsOfType<ObjectIdentifier>().Select(o => o.name).OrderBy(n => n));
         Assert.Equal(new Vector3(5, 0, 3), T("Ramp").position);
         Near(cam, Cam.position);
+        Assert.True(turn == Cam.rotation, turn + " != " + Cam.rotation);
         Assert.Equal("map 1 Map Loaded.", Play.Get<Text>("Message").text);
     }
 
@@ -123,9 +131,13 @@ public class EditorTests
         Play.Run(Save("b"));
         Play.Run("click \"Spawn Point Button\"", "frames 2");
         Play.Run(Save("a"));
+        Play.Run("click \"Save Map\"");
+        Play.Get<InputField>("Save Name").text = "a\n";
+        Play.Run("click Save", "frames 3", "click Cancel");
+        Assert.Equal(3, T("Saved Maps").childCount);
         Play.Start(data);
         Play.Run("scene editor", "frames 2");
-        Assert.Equal(new[] { "a", "b" }, Object.FindObjectsOfType<Text>().Where(t => t.transform.parent.parent == T("Saved Maps")).Select(t => t.text));
+        Assert.Equal(new[] { "a\n", "a", "b" }, Object.FindObjectsOfType<Text>().Where(t => t.transform.parent.parent == T("Saved Maps")).Select(t => t.text));
         Play.Run("click \"Load Map\"");
         Assert.True(T("Load Game Panel").gameObject.activeSelf);
         Play.Run("click Close", "click \"Save Map\"", "type \"Save Name\" c", "click Save", "frames 3", "click \"Ramp Button\"", "click Cancel", "click \"Load Map\"", "click Replay", "frames 2");
@@ -141,7 +153,7 @@ public class EditorTests
     {
         string log = Editor(Save("maps/one"));
         Assert.Contains("Irregular expression detected", log);
-        Assert.Contains("Error: DirectoryNotFoundException", log);
+        Assert.Empty(Directory.GetFiles(Path.Combine(data, "Saved Games")));
         Assert.Contains("couldn't be loaded", Play.Run("scene nowhere", "click \"Ramp Button\"", "frames 1"));
         Assert.True(T("Ramp"));
     }
