@@ -11,6 +11,8 @@ public class LevelTests
     static GameObject Find(string name) { return Host.Find(name, false); }
     static int Count(string log, string line) { return log.Split('\n').Count(l => l == line); }
 
+    const string Shot = "AudioSource.PlayOneShot: ";
+
     class Tally : MonoBehaviour { public int total; void Add(int n) { total += n; } }
 
     /// <summary>A new game straight in the level (City Level 1), its objective panel closed unless asked.</summary>
@@ -114,7 +116,7 @@ public class LevelTests
         Assert.False(Play.Get<awesomeTrigger>("Checkpoint").enabled);
         Assert.Equal(1, gameManager.instance.scores);
         Assert.Equal(new[] { "Ramp Up", "Roadblock Down", "Hostage Free", "Checkpoint Closed" },
-            log.Split('\n').Where(l => l.StartsWith("AudioSource.PlayOneShot: ")).Select(l => l.Substring(25)));
+            log.Split('\n').Where(l => l.StartsWith(Shot)).Select(l => l.Substring(Shot.Length)));
 
         Tally tally = Find("Cage").AddComponent<Tally>();
         Play.Get<awesomeTrigger>("Cage").actions.Add(new awesomeTrigger.action { integerValue = 3, sendMessageClass = new awesomeTrigger.action.sendMessage { functionName = "Add", otherGameObject = tally.gameObject } });
@@ -222,7 +224,7 @@ public class LevelTests
             Assert.Equal(message, text.text);
             Assert.Contains("Show Interstitial function called.", log);
             Assert.Equal(sound != null, log.Contains("AudioSource.PlayOneShot"));
-            if (sound != null) Assert.Contains("AudioSource.PlayOneShot: " + sound, log);
+            if (sound != null) Assert.Contains(Shot + sound, log);
         }
         var clip = new AudioClip { name = "Crash" };
         Shows(() => ui.StartCoroutine(ui.showGameOverPanel(true, 1)), ui.gameOverPanel, ui.gameoverText, "Game Over!", "Game Over", 1);
