@@ -170,7 +170,6 @@ public class GhostFreeRoamCamera : MonoBehaviour
     {
         if (reset)
         {
-            float val = resetCurve.Evaluate(resetSpeed);
             transform.position = initPosition;
             transform.rotation = initRotation;
         }
@@ -185,7 +184,6 @@ public class GhostFreeRoamCamera : MonoBehaviour
     {
         if (loadCameraTransforms)
         {
-            float val = resetCurve.Evaluate(resetSpeed);
             transform.position = storedPosition;
             transform.rotation = storedRotation;
             if (approximatePositions(transform.position, storedPosition))
@@ -241,8 +239,8 @@ public class GhostFreeRoamCamera : MonoBehaviour
         bool didClear = false;
         // Rounding to two decimals makes 1.001 and 1.004 equal, but 1.004 and 1.006 differ because
         // they round to either side of 1.005.
-        Vector3 appoxA = new Vector3((float)Math.Round((double)a.x, 2), (float)Math.Round((double)a.y, 2), (float)Math.Round((double)a.z, 2));
-        Vector3 appoxB = new Vector3((float)Math.Round((double)b.x, 2), (float)Math.Round((double)b.y, 2), (float)Math.Round((double)b.z, 2));
+        Vector3 appoxA = new Vector3((float)Math.Round(a.x, 2), (float)Math.Round(a.y, 2), (float)Math.Round(a.z, 2));
+        Vector3 appoxB = new Vector3((float)Math.Round(b.x, 2), (float)Math.Round(b.y, 2), (float)Math.Round(b.z, 2));
 
         if(Equals(appoxA, appoxB))
         {
@@ -259,8 +257,8 @@ public class GhostFreeRoamCamera : MonoBehaviour
     bool approximateRotations(Quaternion a, Quaternion b)
     {
         bool didClear = false;
-        Quaternion appoxA = new Quaternion((float)Math.Round((double)a.x, 2), (float)Math.Round((double)a.y, 2), (float)Math.Round((double)a.z, 2), (float)Math.Round((double)a.w, 2));
-        Quaternion appoxB = new Quaternion((float)Math.Round((double)b.x, 2), (float)Math.Round((double)b.y, 2), (float)Math.Round((double)b.z, 2), (float)Math.Round((double)b.w, 2));
+        Quaternion appoxA = new Quaternion((float)Math.Round(a.x, 2), (float)Math.Round(a.y, 2), (float)Math.Round(a.z, 2), (float)Math.Round(a.w, 2));
+        Quaternion appoxB = new Quaternion((float)Math.Round(b.x, 2), (float)Math.Round(b.y, 2), (float)Math.Round(b.z, 2), (float)Math.Round(b.w, 2));
 
         if (Equals(appoxA, appoxB))
         {

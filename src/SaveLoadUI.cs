@@ -92,7 +92,7 @@ public class SaveLoadUI : MonoBehaviour {
 				// button the final count.
 				int index = i;
 
-				Button b = Instantiate (buttonRef, parentScrollView.transform) as Button;
+				Button b = Instantiate (buttonRef, parentScrollView.transform);
 				buttons.Add (b);
 
 				Texture2D tex = new Texture2D (100, 100);
@@ -301,7 +301,7 @@ public class SaveLoadUI : MonoBehaviour {
 
 			int index = i;
 
-			Button b = Instantiate (buttonRef, parentScrollView.transform) as Button;
+			Button b = Instantiate (buttonRef, parentScrollView.transform);
 			buttons.Add (b);
 
 

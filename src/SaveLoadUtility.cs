@@ -88,7 +88,7 @@ public class SaveLoadUtility : MonoBehaviour {
 
 		foreach (SceneObject so in save.sceneObjects) {
 
-			GameObject go = Instantiate ((GameObject)Resources.Load (so.prefabName)) as GameObject;
+			GameObject go = Instantiate ((GameObject)Resources.Load (so.prefabName));
 			go.layer = so.layer;
 			go.tag = so.tag;
 

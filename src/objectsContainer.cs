@@ -56,7 +56,7 @@ public class objectsContainer : MonoBehaviour {
 			// would pass the final Count to every button.
 			int index = i;
 
-			Button b = Instantiate(refButton, parent) as Button;
+			Button b = Instantiate(refButton, parent);
 
 			placeableObjects[i].assignedButton = b;
 
@@ -90,7 +90,7 @@ public class objectsContainer : MonoBehaviour {
 
 		}
 
-		GameObject g = Instantiate (placeableObjects [i].prefab) as GameObject;
+		GameObject g = Instantiate (placeableObjects [i].prefab);
 		// The prefab must carry ObjectIdentifier. The prefab's asset name is stored, not the
 		// display name.
 		g.GetComponent<ObjectIdentifier> ().prefabName = placeableObjects [i].prefab.name;
@@ -110,10 +110,6 @@ public class objectsContainer : MonoBehaviour {
 
 		}
 
-
-		Vector3 directionTowardsSpawningObject = g.transform.position - Camera.main.transform.position;
-
-		Quaternion rotation = Quaternion.LookRotation (g.transform.position - Camera.main.transform.position);
 
 		// The prefab must carry refContainer, whose initCameraPosition places the camera.
 		GhostFreeRoamCamera.instance.setCameraTransforms (true, g.GetComponent<refContainer> ().initCameraPosition);			
