@@ -143,17 +143,17 @@ public class CharHealth : MonoBehaviour
 
 	bool findTag(string objectTag)
 	{
-		bool thisBool = false;
+		bool found = false;
 
 		for (int i = 0; i < tags.Count; i++) 
 		{
 			if (tags [i] == objectTag) 
 			{
-				thisBool = true;
+				found = true;
 			}
 		}
 
-		return thisBool;
+		return found;
 	}
 
     public bool forceApplied;

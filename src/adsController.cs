@@ -117,8 +117,7 @@ public class adsController : MonoBehaviour, IInterstitialAdListener, IBannerAdLi
         Appodeal.disableLocationPermissionCheck();
         // The consent flag defaults to 1 when nothing is stored, so consent is passed as true
         // until another value is saved.
-        int tmp = PlayerPrefs.GetInt("result_gdpr", 1);
-        Appodeal.initialize(appKey, Appodeal.BANNER_VIEW | Appodeal.INTERSTITIAL | Appodeal.REWARDED_VIDEO, tmp == 1);
+        Appodeal.initialize(appKey, Appodeal.BANNER_VIEW | Appodeal.INTERSTITIAL | Appodeal.REWARDED_VIDEO, PlayerPrefs.GetInt("result_gdpr", 1) == 1);
         // The listeners are registered right after initialize so every later load, show and close
         // reaches this object.
         Appodeal.setRewardedVideoCallbacks(this);

@@ -34,7 +34,7 @@ public class hierarchyComponent : MonoBehaviour {
     }
 
     public void addObject(GameObject obj) {
-        objs AllocateHeap = new objs();
+        objs entry = new objs();
         
         Button but = Instantiate(refButton, buttonsParent);
 
@@ -47,10 +47,10 @@ public class hierarchyComponent : MonoBehaviour {
             setTarget(obj.transform, but);
         });
 
-        AllocateHeap.assignedButton = but;
-        AllocateHeap.obj = obj;
+        entry.assignedButton = but;
+        entry.obj = obj;
 
-        objects.Add(AllocateHeap);
+        objects.Add(entry);
     }
 
     public void removeObject(GameObject obj) {
@@ -125,12 +125,10 @@ public class hierarchyComponent : MonoBehaviour {
         Camera.main.transform.LookAt(target);
 
         for (int i = 0; i < objects.Count; i++) {
-            var col = Color.white;
-            objects[i].assignedButton.image.color = col;
+            objects[i].assignedButton.image.color = Color.white;
             objects[i].assignedButton.GetComponentInChildren<Text>().color = Color.black;
             if (TransformGizmo.instance.target == target) {
-                col = Color.blue;
-                but.image.color = col;
+                but.image.color = Color.blue;
                 but.GetComponentInChildren<Text>().color = Color.white;
             }
         }
