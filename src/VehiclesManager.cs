@@ -105,7 +105,7 @@ public class VehiclesManager : MonoBehaviour {
 			Material m = Instantiate(vehicles[i].mat);
 			// The paint index is read from "<name>/color" and defaults to 0, the first paint job.
 			// A stored index must stay within paintJobs.
-			vehicles[i].chosenColor = paintJobs[PlayerPrefs.GetInt((vehicles[i].name + "/color"))];
+			vehicles[i].chosenColor = paintJobs[PlayerPrefs.GetInt(vehicles[i].name + "/color")];
 			m.color = vehicles[i].chosenColor;
 
 			for (int j = 0; j < vehicles[i].vehicleObject.GetComponentsInChildren<Renderer>(true).Length; j++)
@@ -149,23 +149,23 @@ public class VehiclesManager : MonoBehaviour {
             {
                 // Each weapon's state is stored under "<vehicle>/weapon/<weapon>". A missing key
                 // is seeded from the inspector state.
-                if (PlayerPrefs.HasKey((vehicles[i].name + "/weapon/" + vehicles[i].weapons[j].name)))
+                if (PlayerPrefs.HasKey(vehicles[i].name + "/weapon/" + vehicles[i].weapons[j].name))
                 {
                     print("String against: " + vehicles[i].weapons[j].name + " Found.");
 
-                    if (PlayerPrefs.GetString((vehicles[i].name + "/weapon/" + vehicles[i].weapons[j].name)) == "purchased")
+                    if (PlayerPrefs.GetString(vehicles[i].name + "/weapon/" + vehicles[i].weapons[j].name) == "purchased")
                     {
-                        print("String against: " + (vehicles[i].name + "/weapon/" + vehicles[i].weapons[j].name) + " is purchased.");
+                        print("String against: " + vehicles[i].name + "/weapon/" + vehicles[i].weapons[j].name + " is purchased.");
 
                         vehicles[i].weapons[j].state = "purchased";
 
                         // The last-selected index defaults to 0, and only a purchased weapon gets
                         // activated.
-                        if (j == PlayerPrefs.GetInt((vehicles[i].name + "/last selected weapon/")))
+                        if (j == PlayerPrefs.GetInt(vehicles[i].name + "/last selected weapon/"))
                         {
-                            print("String against: " + (vehicles[i].name + "/last selected weapon/" + vehicles[i].weapons[j].name) + " was last selected.");
+                            print("String against: " + vehicles[i].name + "/last selected weapon/" + vehicles[i].weapons[j].name + " was last selected.");
 
-                            vehicles[i].lastUsedWeaponString = (vehicles[i].name + "/last selected weapon/" + vehicles[i].weapons[j].name);
+                            vehicles[i].lastUsedWeaponString = vehicles[i].name + "/last selected weapon/" + vehicles[i].weapons[j].name;
                             vehicles[i].lastUsedWeaponIndex = j;
                             vehicles[i].weapons[j].weaponObject.SetActive(true);
                             vehicles[i].weapons[j].selected = true;
@@ -175,7 +175,7 @@ public class VehiclesManager : MonoBehaviour {
                 else
                 {
                     print("String against: " + vehicles[i].weapons[j].name + " is created.");
-                    PlayerPrefs.SetString((vehicles[i].name + "/weapon/" + vehicles[i].weapons[j].name), vehicles[i].weapons[j].state);
+                    PlayerPrefs.SetString(vehicles[i].name + "/weapon/" + vehicles[i].weapons[j].name, vehicles[i].weapons[j].state);
                 }
             }
         }

@@ -149,19 +149,19 @@ public class scoresManager : MonoBehaviour {
 			// action.
 			switch (actions [i].triggerType) {
 			
-			case scoresManager.action.type.animator:
+			case action.type.animator:
 
 				Animator anim = actions [i].animatorClass.anim;
 
 				switch (actions [i].animatorClass.conditiontype) {
 
-				case scoresManager.action.animator.type.boolean:
+				case action.animator.type.boolean:
 
 					anim.SetBool (actions [i].animatorClass.conditionName, actions [i].animatorClass.value);
 
 					break;
 
-				case scoresManager.action.animator.type.trigger:
+				case action.animator.type.trigger:
 
 					anim.SetTrigger (actions [i].animatorClass.conditionName);	
 
@@ -171,7 +171,7 @@ public class scoresManager : MonoBehaviour {
 
 				break;
 
-			case scoresManager.action.type.sendMessage:
+			case action.type.sendMessage:
 
 				print ("Executing SendMessage Action(s)...");
 			
@@ -190,26 +190,26 @@ public class scoresManager : MonoBehaviour {
 
 				break;
 
-			case scoresManager.action.type.activate:
+			case action.type.activate:
 			
 				// Activate and deactivate share one list and differ only in the flag.
 				perform (actions [i].activateDeactivateClass.gameobjects, true);	
 			
 				break;
 
-			case scoresManager.action.type.deactivate:
+			case action.type.deactivate:
 			
 				perform (actions [i].activateDeactivateClass.gameobjects, false);			
 			
 				break;
 
-			case scoresManager.action.type.enable:
+			case action.type.enable:
 				
 				perform (actions [i].enableDisableClass.scripts, true);			
 				
 				break;
 
-			case scoresManager.action.type.disable:
+			case action.type.disable:
 				
 				perform (actions [i].enableDisableClass.scripts, false);			
 				
