@@ -22,7 +22,7 @@ public class customAds : MonoBehaviour {
 	public IconParameters iconParameters;
 	public InterstitialParameters interstitialParameters;
 
-	// mainUI.quit closes the game only while this is set.
+	// mainUi.quit closes the game only while this is set.
 	public bool exit = true;
 
 	void Awake(){
